@@ -16,6 +16,7 @@ public class CardHint : MonoBehaviour
 	void Start()
 	{
 		instance = this;
+		StartCoroutine(AutoHint());
 	}
 
 	public void StartHint()
@@ -141,7 +142,7 @@ public class CardHint : MonoBehaviour
         else if(SettingCtr.instance.GetUserData().hintModel > 0)
         {
             ViewBase<UI_Hint>.Open(null, LanguageMgr.GetlanguageText("tips"), LanguageMgr.GetlanguageText("hintTips"), LanguageMgr.GetlanguageText("ok"));
-			StopAllCoroutines();
+			StopHint();
         }
 
 		RestTimer();

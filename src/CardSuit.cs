@@ -78,6 +78,14 @@ public class CardSuit
                 break;
         }
 
+        // A match deals the portal's order, which GameControler.data() has just fetched.
+        if (GameControler.instance && GameControler.instance.list24 != null && GameControler.instance.list24.Count > 0)
+        {
+            list24 = GameControler.instance.list24;
+            list28 = GameControler.instance.list28;
+            GameControler.instance.list24 = GameControler.instance.list28 = null;
+        }
+
         // Copies are kept so Reset can restore the full order after GetNext calls have emptied the
         // working lists.
         bk_list24 = new List<GCard>(list24);

@@ -1,5 +1,5 @@
 using BH.Core.Base;
-using CardSuit;
+using static CardSuit;
 using LitJson;
 using System;
 using System.Collections;

@@ -184,7 +184,7 @@ public class SDKManager : BaseView
             case "getShareImg":
                 //创建图片 
                 string shareImgUrl = "https://" + message.args["ShareImg"];
-                ShareManager.instance.WriteIntoPic(shareImgUrl);
+                ShareManager.instance.WriteIntoPic(shareImgUrl, null);
                 break;
 
             case "play":

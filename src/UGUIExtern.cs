@@ -76,6 +76,11 @@ public static class UGUIExtern
         }
     }
 
+    public static string GetlanguageText(this string key)
+    {
+        return LanguageMgr.GetlanguageText(key);
+    }
+
     public static void GetLangDynamic(this Text text, params object[] p)
     {
         if (text.name.Contains("@"))

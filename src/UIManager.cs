@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using GALBENO.Core.Base;
+using BH.Core.Base;
 using UnityEngine;
 
 /// <summary>

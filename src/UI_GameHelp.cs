@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using StarkSDKSpace;
 using UnityEngine.Events;
 
 public class UI_GameHelp : ViewBase<UI_GameHelp>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using StarkSDKSpace;
 using UnityEngine.Events;
 
 public class UI_GameTip : ViewBase<UI_GameTip>

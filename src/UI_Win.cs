@@ -1,4 +1,4 @@
-using GALBENO.Core.Base;
+using BH.Core.Base;
 using UnityEngine;
 using UnityEngine.UI;
 

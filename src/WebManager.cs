@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum ViewType
-{
-    Default,
-    Tip,
-    Permanent,
-}
 public class WebManager : MonoBehaviour
 {
     public static WebManager instance;
