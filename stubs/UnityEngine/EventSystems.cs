@@ -6,22 +6,17 @@ using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    // The host's pointer is the left button or one finger; screen points are world points.
+    public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public InputButton button;
-        public Vector2 position, delta;
+        public Vector2 position;
         public GameObject pointerPress, pointerDrag;
-        public bool dragging;
         public Camera pressEventCamera => null;
     }
 

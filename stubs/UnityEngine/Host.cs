@@ -91,18 +91,14 @@ namespace UnityEngine
             Vector2 from = go.transform.position, to = target.transform.position;
             PointerEventData e = Press(go);
             e.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-            e.dragging = e.pointerDrag != null;
-            if (!e.dragging) Console.WriteLine("nothing handles a drag of " + go.name);
-            for (int i = 0; i <= steps && e.dragging; i++)
+            if (e.pointerDrag == null) Console.WriteLine("nothing handles a drag of " + go.name);
+            for (int i = 0; i <= steps && e.pointerDrag != null; i++)
             {
-                Vector2 p = from + (to - from) * ((float)i / steps);
-                e.delta = p - e.position;
-                e.position = p;
+                e.position = from + (to - from) * ((float)i / steps);
                 ExecuteEvents.Execute<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
             }
             if (e.pointerPress != null) ExecuteEvents.Execute<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
-            if (e.dragging) ExecuteEvents.Execute<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));
-            e.dragging = false;
+            if (e.pointerDrag != null) ExecuteEvents.Execute<IEndDragHandler>(e.pointerDrag, h => h.OnEndDrag(e));
         }
 
         public static void Type(GameObject go, string text)
@@ -148,7 +144,7 @@ namespace UnityEngine
             foreach (Component c in go.GetComponents<Component>())
             {
                 string off = c is Behaviour b && !b.enabled ? " (disabled)" : "";
-                if (c is Text text) sb.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"').Append(off);
+                if (c is Text text) sb.Append(" text=\"").Append(Short(text.text).Replace("\n", "\\n")).Append('"').Append(off);
                 else if (c is Toggle tog) sb.Append(" isOn=").Append(tog.isOn ? "true" : "false");
                 else if (c is Image img) sb.Append(" sprite=").Append(img.sprite != null ? img.sprite.name : "none").Append(off);
                 else if (c is RawImage raw) sb.Append(" texture=").Append(raw.texture != null ? raw.texture.name : "none").Append(off);
@@ -156,5 +152,7 @@ namespace UnityEngine
             sb.Append('\n');
             foreach (Transform child in t) Tree(child, depth + 1, sb);
         }
+
+        static string Short(string s) => s.Length <= 120 ? s : s.Substring(0, 120) + "...";
     }
 }

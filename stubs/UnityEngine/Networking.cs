@@ -28,26 +28,17 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public Result result { get; private set; }
+        public string url { get; private set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
         WWWForm form;
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
-        public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, "POST") { form = formData ?? new WWWForm() };
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
+        public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest { url = uri, form = formData ?? new WWWForm() };
         public static string EscapeURL(string s, Encoding e) => System.Web.HttpUtility.UrlEncode(s, e);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -60,7 +51,6 @@ namespace UnityEngine.Networking
                 responseCode = code;
                 downloadHandler.data = body ?? new byte[0];
                 error = err;
-                result = err == null ? Result.Success : code >= 400 ? Result.ProtocolError : Result.ConnectionError;
                 isDone = true;
             }));
             return op;
@@ -76,8 +66,7 @@ namespace UnityEngine.Networking
                 if (offline) return (0, null, "Cannot resolve destination host");
                 string host = Environment.GetEnvironmentVariable("WEB_HOST");
                 if (!string.IsNullOrEmpty(host)) uri = new Uri(host.TrimEnd('/') + uri.PathAndQuery);
-                using var msg = new HttpRequestMessage(new HttpMethod(method), uri) { Content = form?.ToContent() };
-                foreach (var h in headers) msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                using var msg = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, uri) { Content = form?.ToContent() };
                 using HttpResponseMessage res = await client.SendAsync(msg);
                 byte[] body = await res.Content.ReadAsByteArrayAsync();
                 int code = (int)res.StatusCode;
@@ -96,7 +85,6 @@ namespace UnityEngine
     {
         readonly List<(string name, string value, byte[] data, string file, string mime)> fields = new List<(string, string, byte[], string, string)>();
         public void AddField(string fieldName, string value) => fields.Add((fieldName, value ?? "", null, null, null));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
             fields.Add((fieldName, null, contents ?? new byte[0], fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
 
@@ -122,8 +110,6 @@ namespace UnityEngine
     {
         readonly UnityWebRequest request;
         public WWW(string url) { request = UnityWebRequest.Get(url); request.SendWebRequest(); }
-        public WWW(string url, WWWForm form) { request = UnityWebRequest.Post(url, form); request.SendWebRequest(); }
-        public string url => request.url;
         public bool isDone => request.isDone;
         public string error => request.error;
         public string text => isDone ? request.downloadHandler.text : "";

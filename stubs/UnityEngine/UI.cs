@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     public struct UIVertex
     {
         public Vector3 position;
-        public Color color;
     }
 
     // Quads of four vertices, each drawn as the triangles (0, 1, 2) and (2, 3, 0).
@@ -27,11 +26,11 @@ namespace UnityEngine.UI
             stream.Clear();
             stream.AddRange(indices.Select(i => verts[i]));
         }
-        internal void AddQuad(float x0, float y0, float x1, float y1, Color c)
+        internal void AddQuad(float x0, float y0, float x1, float y1)
         {
             int n = verts.Count;
             foreach (var p in new[] { (x0, y0), (x0, y1), (x1, y1), (x1, y0) })
-                verts.Add(new UIVertex { position = new Vector3(p.Item1, p.Item2, 0), color = c });
+                verts.Add(new UIVertex { position = new Vector3(p.Item1, p.Item2, 0) });
             indices.AddRange(new[] { n, n + 1, n + 2, n + 2, n + 3, n });
         }
     }
@@ -69,7 +68,7 @@ namespace UnityEngine.UI
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
             Rect r = rectTransform.rect;
-            vh.AddQuad(r.x, r.y, r.x + r.width, r.y + r.height, color);
+            vh.AddQuad(r.x, r.y, r.x + r.width, r.y + r.height);
         }
 
         protected override void OnEnable() => SetVerticesDirty();
@@ -90,7 +89,7 @@ namespace UnityEngine.UI
             float x = 0, y = 0;
             foreach (char ch in m_Text)
             {
-                vh.AddQuad(x, y - LineHeight, x + CharWidth, y, color);
+                vh.AddQuad(x, y - LineHeight, x + CharWidth, y);
                 if (ch == '\n') { x = 0; y -= LineHeight; } else x += CharWidth;
             }
         }
@@ -127,7 +126,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
         }
     }
 
@@ -174,7 +173,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
+            if (IsActive() && IsInteractable()) isOn = !isOn;
         }
     }
 

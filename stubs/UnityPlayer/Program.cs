@@ -34,13 +34,13 @@ static class Program
         double waitUntil = 0;
         while (!Engine.QuitRequested)
         {
-            while (clock.Elapsed.TotalSeconds >= waitUntil && !Engine.QuitRequested && lines.TryTake(out string line))
-                Run(line.Trim(), ref waitUntil, clock);
-            if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) Engine.Quit();
-            if (Engine.QuitRequested) break;
+            // A frame first, so that the scene's Start has run before the first command.
             Engine.Step();
             double ahead = Time.time - clock.Elapsed.TotalSeconds;
             if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            while (clock.Elapsed.TotalSeconds >= waitUntil && !Engine.QuitRequested && lines.TryTake(out string line))
+                Run(line.Trim(), ref waitUntil, clock);
+            if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil) Engine.Quit();
         }
         return 0;
     }

@@ -20,6 +20,7 @@ public class UniWebView : MonoBehaviour
     public string currentUrl { get; private set; }
     readonly List<string> history = new List<string>();
     int loadId;
+    bool shown;
 
     public void Load(string url) { Begin(url, null); }
     public void Load(bool cleanCache) { Begin(url, null); }
@@ -69,8 +70,8 @@ public class UniWebView : MonoBehaviour
         OnLoadComplete?.Invoke(this, success, error);
     }
 
-    public void Show(UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None) { Debug.Log("UniWebView: show " + currentUrl); }
-    public void Hide(UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None) { Debug.Log("UniWebView: hide"); }
+    public void Show(UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None) { if (!shown) Debug.Log("UniWebView: show"); shown = true; }
+    public void Hide(UniWebViewTransitionEdge edge = UniWebViewTransitionEdge.None) { if (shown) Debug.Log("UniWebView: hide"); shown = false; }
     public void SetBackgroundColor(Color color) { }
     public void SetUseWideViewPort(bool use) { }
     public void LoadWithOverviewMode(bool overview) { }

@@ -1,0 +1,94 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// The engine and the game keep static state: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the engine afresh with its own PlayerPrefs folder and plays through the scenes as the player does.
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "solitaire-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+        Engine.Reset();
+    }
+
+    public virtual void Dispose() => Engine.Reset();
+
+    // The Main scene, run until its views are open and the board is laid out.
+    protected static void LoadMain()
+    {
+        Engine.LoadScene("Main");
+        Engine.RunSeconds(1);
+    }
+
+    protected static void Do(string command) => Host.Execute(command);
+
+    protected static void Wait(float seconds) => Engine.RunSeconds(seconds);
+
+    // Runs frames until done() holds, for as long as real work (a web request) may take.
+    protected static bool WaitFor(Func<bool> done, float realSeconds = 15)
+    {
+        DateTime end = DateTime.Now.AddSeconds(realSeconds);
+        while (!done() && DateTime.Now < end)
+        {
+            Engine.Step();
+            Thread.Sleep(5);
+        }
+        return done();
+    }
+
+    protected static GameObject Find(string path) => Engine.Find(path, false);
+
+    protected static string TextOf(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+    // Starts a random game from the game screen and waits until the deal is done.
+    protected static void NewGame()
+    {
+        Do("click game@Button");
+        Wait(0.5f);
+        Do("click randomGame@Button");
+        Wait(3);
+    }
+}
+
+// The portal server stand-in on a free port of 127.0.0.1, with WEB_HOST pointed at it.
+public sealed class PortalServer : IDisposable
+{
+    readonly Process process;
+    public readonly List<string> Output = new List<string>();
+
+    public PortalServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var start = new ProcessStartInfo("dotnet", $"PortalServer.dll {port}")
+        {
+            WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true, UseShellExecute = false,
+        };
+        process = Process.Start(start);
+        process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
+        process.BeginOutputReadLine();
+        var deadline = DateTime.Now.AddSeconds(20);
+        while (!Printed("listening") && DateTime.Now < deadline) Thread.Sleep(50);
+        Environment.SetEnvironmentVariable("WEB_HOST", $"http://127.0.0.1:{port}");
+    }
+
+    public bool Printed(string part)
+    {
+        lock (Output) return Output.Any(line => line.Contains(part));
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("WEB_HOST", null);
+        process.Kill();
+        process.Dispose();
+    }
+}
