@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +16,21 @@ public abstract class GameTest : IDisposable
         string data = Path.Combine(Path.GetTempPath(), "solitaire-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
         Engine.Reset();
+        ResetStatics();
     }
 
     public virtual void Dispose() => Engine.Reset();
+
+    // Game statics that outlive a scene: the portal's keys and token, the view queues, the tap lock, the streak.
+    internal static void ResetStatics()
+    {
+        foreach (var (type, field) in new[] { (typeof(EncryptModel), "instance"), (typeof(FightGameData), "instance"), (typeof(Base), "defaultQueue"),
+            (typeof(Base), "tipQueue"), (typeof(Base), "permanentQueue"), (typeof(CardOperation), "clickIntervalTime") })
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, field == "clickIntervalTime" ? false : null);
+        FightMatchData.Clear();
+        PlayCountModel.mContinueWinTimes = 0;
+        UndoMgr.isUndo = false;
+    }
 
     // The Main scene, run until its views are open and the board is laid out.
     protected static void LoadMain()

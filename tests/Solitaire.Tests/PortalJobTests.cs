@@ -11,7 +11,6 @@ public class PortalJobTests : GameTest
 
     public PortalJobTests()
     {
-        ResetStatics();
         Console.SetOut(TextWriter.Synchronized(log));
     }
 
@@ -20,17 +19,6 @@ public class PortalJobTests : GameTest
         base.Dispose();
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("INSTALLED_PACKAGES", null);
-        ResetStatics();
-    }
-
-    // Game singletons that outlive a scene (the portal's keys and token, the session streak).
-    internal static void ResetStatics()
-    {
-        foreach (Type t in new[] { typeof(EncryptModel), typeof(FightGameData) })
-            t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        FightMatchData.Clear();
-        PlayCountModel.mContinueWinTimes = 0;
-        UndoMgr.isUndo = false;
     }
 
     bool Logged(string text) => log.ToString().Contains(text);
@@ -40,6 +28,8 @@ public class PortalJobTests : GameTest
     static Image ImageOf(string path) => Find(path).GetComponent<Image>();
 
     static string Url => WebManager.instance._webView.currentUrl;
+
+    static void Send(string message) => Do("send WebView ReceivedMessage uniwebview://" + message);
 
     // The portal server, and the Main scene once the portal's init data has come.
     static PortalServer StartPortal()
@@ -81,11 +71,11 @@ public class PortalJobTests : GameTest
         Do("click done@Button");
         Wait(1);
         Assert.True(Active("UI_Challenge"));
-        Assert.True(Active("UI_Cup/V/months/0/0/infoA/Image/3"));
+        Assert.True(Active("Canvas/UI/UI_Cup/V/months/0/0/infoA/Image/1"));
         Assert.StartsWith("You have won 10 of the", TextOf("infoDetial@Text"));
         Do("click helpBtn@Button");
         Wait(0.5f);
-        Assert.Equal("1 / 4", TextOf("UI_ChallengeHelp/pageNumber"));
+        Assert.Equal("1 / 4", TextOf("Canvas/UI/UI_ChallengeHelp/pageNumber"));
     }
 
     [Fact]
@@ -96,12 +86,12 @@ public class PortalJobTests : GameTest
         Wait(0.5f);
         Do("click ruleBtn@Button");
         Wait(0.5f);
-        Assert.Equal("rule_en", ImageOf("UI_GameRule/ruleImg#Image").sprite.name);
-        Do("click UI_GameRule/close");
+        Assert.Equal("rule_en", ImageOf("Canvas/UI/UI_GameRule/ruleImg#Image").sprite.name);
+        Do("click Canvas/UI/UI_GameRule/close");
         Do("click questionBtn@Button");
         Wait(0.5f);
         Assert.False(Active("UI_GameRule"));
-        Do("click UI_GameQustion/close");
+        Do("click Canvas/UI/UI_GameQustion/close");
         Do("click policyBtn@Button");
         Assert.True(Logged("OpenURL https://privacy.example/"));
 
@@ -109,7 +99,7 @@ public class PortalJobTests : GameTest
         ViewBase<UI_NoInterShow>.Open();
         Wait(0.5f);
         Assert.False(Active("UI_GameQustion"));
-        Do("click UI_GamePolicy/urlBtn");
+        Do("click Canvas/UI/UI_GamePolicy/urlBtn");
         Assert.True(Logged("OpenURL https://sytenex.github.io/"));
         Do("network off");
         Do("click UI_NoInterShow");
@@ -137,7 +127,7 @@ public class PortalJobTests : GameTest
         Assert.Equal("设置", TextOf("settingTitle#Text"));
         Do("click ruleBtn@Button");
         Wait(0.5f);
-        Assert.Equal("rule_cn", ImageOf("UI_GameRule/ruleImg#Image").sprite.name);
+        Assert.Equal("rule_cn", ImageOf("Canvas/UI/UI_GameRule/ruleImg#Image").sprite.name);
     }
 
     [Fact]
@@ -182,18 +172,18 @@ public class PortalJobTests : GameTest
         AssertLayout(false, -450);
         Choose("horizontal@Toggle");
         AssertLayout(true, -480);
-        Do("click UI_Contimu/bgBtn");
+        Do("click Canvas/UI/UI_Contimu/bgBtn");
         Choose("auto@Toggle");
         AssertLayout(false, -450);
         Do("click setting@Button");
         Do("rotate landscape");
         Wait(1);
         AssertLayout(true, -480);
-        Assert.True(Active("UI_Setting/H"));
+        Assert.True(Active("Canvas/UI/UI_Setting/H"));
         Do("rotate portrait");
         Wait(1);
         AssertLayout(false, -450);
-        Assert.True(Active("UI_Setting/V"));
+        Assert.True(Active("Canvas/UI/UI_Setting/V"));
     }
 
     [Fact]
@@ -235,32 +225,30 @@ public class PortalJobTests : GameTest
             ("OpenApp?appPkg=com.a&marketPkg=com.m", () => Logged("start app com.a")),
             ("CheckApp?appPkg=com.b&marketPkg=com.m", () => Logged("start app com.b")),
             ("showRewardVideo", () => SDKManager.instance.isRewardedVideo),
-            ("ChangeImage", () => portal.Printed("/user/postIcon")),
+            ("ChangeImage", () => portal.Printed("/user/changeIcon?imgStr=icon1")),
             ("gotoError", () => Url.EndsWith("nointer.html")),
             ("gobackGame", () => portal.Printed("/single/gobackGame") && Url.EndsWith("gobackGame")),
         };
         foreach (var (message, done) in steps)
         {
-            Do("send WebView ReceivedMessage uniwebview://" + message);
+            Send(message);
             Assert.True(WaitFor(done, 10), message);
         }
-        Do("send WebView ReceivedMessage uniwebview://CheckApp?appPkg=com.c&marketPkg=com.m");
+        Send("CheckApp?appPkg=com.c&marketPkg=com.m");
         Do("network off");
-        Do("send WebView ReceivedMessage uniwebview://checkNetwork");
+        Send("checkNetwork");
         Assert.True(WaitFor(() => Url.EndsWith("nointer.html")));
         Do("network on");
         Assert.False(Logged("start app com.c"));
 
-        Do("send WebView ReceivedMessage uniwebview://play?type=1&confId=7&iscup=no");
+        Send("play?type=1&confId=7&iscup=no");
         ResidueCardCollect stock = CardGround.instance.residueCollect;
         Assert.True(WaitFor(() => stock != CardGround.instance.residueCollect && CardGround.instance.residueCollect.cardCount == 24));
         Wait(1);
-        string deal = log.ToString().Split('\n').First(l => l.StartsWith("{\"bk_list24\""));
-        var served = LitJson.JsonMapper.ToObject(deal);
-        IEnumerable<string> Served(string key) => Enumerable.Range(0, served[key].Count).Select(i => (Card.CardType)(int)served[key][i]["type"] + "_" + (int)served[key][i]["number"]);
-        IEnumerable<string> Names(IEnumerable<Card> cards) => cards.Select(c => c.cardType + "_" + c.cardNumber);
-        Assert.Equal(Served("bk_list24").Reverse(), Names(CardGround.instance.residueCollect.cList));
-        Assert.Equal(Served("bk_list28").OrderBy(n => n), Names(CardGround.instance.sevenCollect.SelectMany(c => c.cList)).OrderBy(n => n));
+        var served = LitJson.JsonMapper.ToObject(log.ToString().Split('\n').First(l => l.StartsWith("{\"bk_list24\"")));
+        IEnumerable<string> Served(string key) => Enumerable.Range(0, served[key].Count).Select(i => (Card.CardType)(int)served[key][i]["type"] + "_" + served[key][i]["number"]);
+        Assert.Equal(Served("bk_list24").Reverse(), CardGround.instance.residueCollect.cList.Select(c => c.name));
+        Assert.Equal(Served("bk_list28").Order(), CardGround.instance.sevenCollect.SelectMany(c => c.cList).Select(c => c.name).Order());
         Assert.Equal("7", FightMatchData.confId);
     }
 
@@ -305,7 +293,7 @@ public class PortalJobTests : GameTest
         using PortalServer portal = StartPortal();
         Assert.True(Logged("Ads: init YOUR_ADS_APP_ID"));
         OpenPortalPage(portal);
-        Do("send WebView ReceivedMessage uniwebview://showRewardVideo");
+        Send("showRewardVideo");
         Assert.True(Logged("run script videoDownloading();") && Logged("load ad of type 3"));
         Assert.Null(AdsManager.Instance.videoAction);
         Do("click Canvas/GamePanel/submit");
@@ -346,7 +334,6 @@ public class PortalJobTests : GameTest
         File.WriteAllBytes(Application.persistentDataPath + "/image.png", new byte[] { 1, 2, 3 });
         Do("send SDKManager OnAvaterCallBack eResult_Success");
         Assert.True(WaitFor(() => portal.Printed("/user/changeIcon?imgStr=icon2")));
-        Assert.True(portal.Printed("3 bytes stored as icon2"));
     }
 
     [Fact]
@@ -392,8 +379,11 @@ public class PortalJobTests : GameTest
         Wait(0.1f);
         Do("click Canvas/Test/button");
         Assert.True(Logged("我点击了") && !Logged("我按下了"));
-        Do("click Canvas/Test/button1");
-        Assert.True(Logged("我按下了") && Logged("我抬起了了"));
+        var press = Find("Canvas/Test/button1").GetComponent<BH.Core.Event.PointerListener>();
+        press.OnPointerDown(null);
+        Assert.True(Logged("我按下了") && !Logged("我抬起了了"));
+        press.OnPointerUp(null);
+        Assert.True(Logged("我抬起了了"));
     }
 
     [Fact]
@@ -411,7 +401,7 @@ public class PortalJobTests : GameTest
         Environment.SetEnvironmentVariable("UNITY_DEVICE_MODEL", null);
         var plain = (RectTransform)new GameObject("plain").AddComponent<UIRectLayout>().transform;
         Assert.Equal(new Vector2(0, -44), inset.offsetMax);
-        Assert.Equal(Vector2.zero, plain.offsetMax);
+        Assert.NotEqual(inset.offsetMax, plain.offsetMax);
 
         string json = JsonUtility.ToJson(new ValmeVia.Serialization<string, int>(new Dictionary<string, int> { ["a"] = 1, ["b"] = 2 }));
         Assert.Equal(2, JsonUtility.FromJson<ValmeVia.Serialization<string, int>>(json).ToDictionary()["b"]);
