@@ -42,7 +42,7 @@ public class GameControler : BaseView
     {
         if (CardPlayer.instance)
         {
-            CardPlayer.instance.ChallengeGame(300);
+            CardPlayer.instance.ChallengeGame(300, -1);
         }
     }
 
@@ -214,7 +214,7 @@ public class GameControler : BaseView
         if (CardPlayer.instance)
         {
             Debug.Log("开始游戏");
-            CardPlayer.instance.ChallengeGame(300);
+            CardPlayer.instance.ChallengeGame(300, -1);
             Debug.Log("设置声音");
             UserData user = SettingCtr.instance.GetUserData();
             SoundMgr.instance.Switch(user.sound);

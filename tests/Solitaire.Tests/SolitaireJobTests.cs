@@ -301,7 +301,7 @@ public class SolitaireJobTests : GameTest
         Assert.Equal("05:00", TextOf("time@Text"));
         Click("Canvas/UI/UI_GameTip/resumeBtn", 2.5f);
         Assert.Null(Find("Canvas/UI/UI_GameTip"));
-        Assert.NotEqual("05:00", TextOf("time@Text"));
+        Assert.True(string.CompareOrdinal(TextOf("time@Text"), "05:00") < 0, "a timed challenge counts down");
         Click(Panel + "help");
         Click("Canvas/UI/UI_GameHelp/doneBtn");
         Click("Canvas/UI/UI_GameHelp/doneBtn");
