@@ -388,6 +388,14 @@ public class CardGround : MonoBehaviour
 	private void OpenWinUI()
 	{
 		Debug.Log("OpenWinUI");
+		// A daily challenge (its day set by the challenge screen's Play) gets the win screen, which
+		// records the win; every other win is recorded here and keeps the game-over screen.
+		if (SettingCtr.instance.gameType == SettingCtr.GameType.Challenge && SettingCtr.instance.tzDT != default(DateTime))
+		{
+			ViewBase<UI_Win>.Open();
+			return;
+		}
+		PlayCountModel.Save(true);
 		ViewBase<UI_GameOver>.Open();
 	}
 

@@ -42,6 +42,8 @@ public class GameControler : BaseView
     {
         if (CardPlayer.instance)
         {
+            // A timed game is no daily challenge: no day of its own.
+            SettingCtr.instance.tzDT = default(DateTime);
             CardPlayer.instance.ChallengeGame(300, -1);
         }
     }
@@ -214,6 +216,7 @@ public class GameControler : BaseView
         if (CardPlayer.instance)
         {
             Debug.Log("开始游戏");
+            SettingCtr.instance.tzDT = default(DateTime);
             CardPlayer.instance.ChallengeGame(300, -1);
             Debug.Log("设置声音");
             UserData user = SettingCtr.instance.GetUserData();

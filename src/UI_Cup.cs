@@ -40,7 +40,11 @@ public class UI_Cup : ViewBase<UI_Cup>
         {
             // Each row is parented under a slot named by its list index, and ShowInfo parses the
             // row name back to that index.
-            GameObject g = Instantiate (template.gameObject, tempRoot.transform.Find(i.ToString()));
+            Transform slot = tempRoot.transform.Find(i.ToString());
+            // A re-layout replaces the row that an earlier one left in this slot.
+            foreach (Transform old in slot)
+                Destroy (old.gameObject);
+            GameObject g = Instantiate (template.gameObject, slot);
             g.name = i.ToString ();
             Toggle t = g.GetComponent<Toggle> ();
             g.transform.Find ("month").GetComponent<Text> ().text = LanguageMgr.GetlanguageText ("m" + list [i].month);

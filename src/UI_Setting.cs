@@ -132,7 +132,6 @@ public class UI_Setting : ViewBase<UI_Setting>
         ud.language = cn.isOn ? "cn" : "en";
 
         ud.sound = sound.isOn;
-        SoundMgr.instance.Switch(ud.sound);
 
         ud.congratulateAnima = conguaAnima.isOn;
 
@@ -165,6 +164,8 @@ public class UI_Setting : ViewBase<UI_Setting>
 
         // Saved after all fields, including wjsAdd, are written.
         SettingCtr.instance.SaveUserData();
+        // Switched after the save: it can save the user data again, which resets this view's toggles.
+        SoundMgr.instance.Switch(ud.sound);
 
         SoundMgr.instance.Play(SoundMgr.SoundType.ClickUI);
         (transform as RectTransform).SetLangImg();

@@ -67,6 +67,31 @@ public abstract class GameTest : IDisposable
         Do("click randomGame@Button");
         Wait(3);
     }
+
+    // Lays the running deal out one move short of a win (suit A's queen on its face-down king, the other suits on their
+    // foundations up to the queen, their kings face up) and taps that queen: auto-finish plays the rest.
+    protected static void WinByAutoFinish()
+    {
+        CardGround g = CardGround.instance;
+        Card C(int type, int n) => g.allCard.First(c => (int)c.cardType == type && c.cardNumber == n);
+        foreach (CardCollect pile in g.sevenCollect.Concat(g.fourCollect).Append(g.residueCollect)) pile.cList.Clear();
+        for (int t = 0; t < 4; t++)
+            for (int n = 1; n <= (t == 0 ? 11 : 12); n++)
+            {
+                C(t, n).DirectShowDown();
+                g.fourCollect[t].AddDirect(C(t, n), 0);
+            }
+        C(0, 13).DirectInvertShowDown();
+        g.sevenCollect[0].AddDirect(C(0, 13), Config.cardDisA);
+        for (int t = 0; t < 4; t++)
+        {
+            C(t, t == 0 ? 12 : 13).DirectShowDown();
+            g.sevenCollect[t].AddDirect(C(t, t == 0 ? 12 : 13), Config.cardDisA);
+        }
+        Wait(0.5f);
+        Do("click Canvas/CardGround/" + C(0, 12).name);
+        Wait(1.5f);
+    }
 }
 
 // The portal server stand-in on a free port of 127.0.0.1, with WEB_HOST pointed at it.

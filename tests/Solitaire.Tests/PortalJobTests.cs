@@ -64,8 +64,9 @@ public class PortalJobTests : GameTest
         Assert.False(Active("UI_Challenge"));
         Assert.Equal(24, CardGround.instance.residueCollect.cardCount);
 
-        ViewBase<UI_Win>.Open();
-        Wait(1);
+        WinByAutoFinish();
+        Wait(5);
+        Assert.False(Active("Canvas/UI/UI_GameOver"));
         Assert.StartsWith(LanguageMgr.GetlanguageText("mChallenge"), TextOf("tDescrib@Text"));
         Assert.True(CupData.GetList()[0].isChallenged[today.Day - 1]);
         Do("click done@Button");
@@ -76,6 +77,13 @@ public class PortalJobTests : GameTest
         Do("click helpBtn@Button");
         Wait(0.5f);
         Assert.Equal("1 / 4", TextOf("Canvas/UI/UI_ChallengeHelp/pageNumber"));
+        // The play panel's timed game is no daily challenge: its win keeps the game-over screen.
+        Do("click Canvas/GamePanel/start");
+        Wait(3);
+        WinByAutoFinish();
+        Wait(5);
+        Assert.True(Active("Canvas/UI/UI_GameOver"));
+        Assert.False(Active("Canvas/UI/UI_Win"));
     }
 
     [Fact]
@@ -176,6 +184,10 @@ public class PortalJobTests : GameTest
         Choose("auto@Toggle");
         AssertLayout(false, -450);
         Do("click setting@Button");
+        Do("click challenge@Button");
+        Wait(0.5f);
+        Do("click Canvas/UI/UI_Challenge/cup");
+        Wait(0.5f);
         Do("rotate landscape");
         Wait(1);
         AssertLayout(true, -480);
@@ -184,6 +196,8 @@ public class PortalJobTests : GameTest
         Wait(1);
         AssertLayout(false, -450);
         Assert.True(Active("Canvas/UI/UI_Setting/V"));
+        // The trophies list each month once after the turns.
+        Assert.Equal(CupData.GetList().Count, Find("Canvas/UI/UI_Cup/V/months").GetComponentsInChildren<Toggle>().Length);
     }
 
     [Fact]

@@ -236,24 +236,7 @@ public class SolitaireJobTests : GameTest
     {
         LoadMain();
         NewGame();
-        // Suits on their foundations up to the queen (suit A to the jack), A's queen on its face-down king, other kings face up.
-        Card C(int type, int n) => G.allCard.First(c => (int)c.cardType == type && c.cardNumber == n);
-        foreach (CardCollect pile in G.sevenCollect.Concat(G.fourCollect).Append(G.residueCollect)) pile.cList.Clear();
-        for (int t = 0; t < 4; t++)
-            for (int n = 1; n <= (t == 0 ? 11 : 12); n++)
-            {
-                C(t, n).DirectShowDown();
-                G.fourCollect[t].AddDirect(C(t, n), 0);
-            }
-        C(0, 13).DirectInvertShowDown();
-        G.sevenCollect[0].AddDirect(C(0, 13), Config.cardDisA);
-        for (int t = 0; t < 4; t++)
-        {
-            C(t, t == 0 ? 12 : 13).DirectShowDown();
-            G.sevenCollect[t].AddDirect(C(t, t == 0 ? 12 : 13), Config.cardDisA);
-        }
-        Wait(0.5f);
-        Click(P(C(0, 12)), 1.5f);
+        WinByAutoFinish();
         Assert.Equal(52, G.fourCollect.Sum(p => p.cardCount));
         Assert.True(WinAnimation.instance.gameObject.activeSelf);
         Assert.Null(Find(Over));
@@ -338,11 +321,13 @@ public class SolitaireJobTests : GameTest
         Click("Canvas/UI/UI_Contimu/bgBtn", 2.5f);
         Assert.Null(Find("Canvas/UI/UI_Contimu"));
         Assert.NotEqual(time, TextOf("time@Text"));
-        // A change of draw restarts the running game instead.
+        // A change of draw restarts the running game instead; edits made with a sound change are all kept (the sound
+        // reaches the play panel's toggle once a portal match has been played).
+        SDKManager.instance.isPlayed = true;
         OpenSettings();
-        Click("card3@Toggle", 0.1f);
+        foreach (string t in new[] { "sound", "card3", "manulHint" }) Click(t + "@Toggle", 0.1f);
         Click("done@Button", 3);
-        Assert.False(Saved.card3);
+        Assert.Equal((false, false, 1), (Saved.sound, Saved.card3, Saved.hintModel));
         Assert.Null(Find("Canvas/UI/UI_Contimu"));
         Assert.Equal(0, FaceUp(G.residueCollect));
         Assert.Equal("0", TextOf("moveTimes@Text"));
@@ -399,16 +384,14 @@ public class SolitaireJobTests : GameTest
         LoadMain();
         NewGame();
         NewGame(); // starting over a running game counts a loss
-        Click("turnCard@Button");
-        UI_Main.instance.OnEndGame();
-        ViewBase<UI_Win>.Open();
-        Wait(0.5f);
-        string time = TextOf(Win + "time@Text");
-        Click(Win + "done@Button");
+        WinByAutoFinish();
+        Wait(5);
+        Assert.NotNull(Find(Over));
+        string time = UI_Main.instance.Time.ToString(), moves = UI_Main.instance.MoveCount.ToString(), score = UI_Main.instance.Score.ToString();
         OpenSettings();
         Click("countInfoBtn@Button");
         Assert.Equal(LanguageMgr.GetlanguageText("pcCount1"), Find("Canvas/UI/UI_PlayCountInfo/three").transform.GetChild(2).Find("str0").GetComponent<Text>().text);
-        Assert.Equal(new[] { "1", "1", time, time, time, "1", "1", "1", "0", "0", "1" }, Enumerable.Range(0, 11).Select(i => Row("three", i)));
+        Assert.Equal(new[] { "1", "1", time, time, time, moves, moves, "1", score, "0", "1" }, Enumerable.Range(0, 11).Select(i => Row("three", i)));
         Assert.All(Enumerable.Range(0, 11), i => Assert.Equal("0", Row("one", i)));
     }
 
@@ -416,15 +399,15 @@ public class SolitaireJobTests : GameTest
     public void Job16_WinScreenRecordsTheWinAndShowsThisGameBesideTheBest()
     {
         LoadMain();
-        NewGame();
-        Click("turnCard@Button");
-        UI_Main.instance.OnEndGame();
         PlayerPrefs.SetString("threePKey", "9999|9999|0");
-        ViewBase<UI_Win>.Open();
-        Wait(0.5f);
+        Click("challenge@Button");
+        Click("Canvas/UI/UI_Challenge/play", 3);
+        WinByAutoFinish();
+        Wait(5);
+        Assert.Null(Find(Over));
         string time = UI_Main.instance.Time.ToString();
-        Assert.Equal(LanguageMgr.GetlanguageText("doneRandom"), TextOf(Win + "win@GameObject/describ@Text"));
-        Assert.Equal(new[] { "0", time, "1", "9999", time, "0" },
+        Assert.StartsWith(LanguageMgr.GetlanguageText("mChallenge"), TextOf(Win + "twin@GameObject/tDescrib@Text"));
+        Assert.Equal(new[] { UI_Main.instance.Score.ToString(), time, UI_Main.instance.MoveCount.ToString(), "9999", time, "0" },
             new[] { "score", "time", "moveTimes", "pScore", "pTime", "pMoveTimes" }.Select(t => TextOf(Win + t + "@Text")));
         Assert.Equal("1", PlayCountModel.GetInfoThree()[0].str1);
         Click(Win + "newGame@Button", 3);
