@@ -39,7 +39,7 @@ public class EncryptModel
     {
         if (string.IsNullOrEmpty(passStr))
         {
-            computeEvents += delegate { };
+            computeEvents = delegate { };
             encryptEvents = computeEvents;
             decryptEvents = computeEvents;
             return ;
@@ -95,9 +95,9 @@ public class EncryptModel
 
     public int GetEncryptInt(int originalInt)
     {
+        sum = originalInt;
         if (encryptEvents != null)
         {
-            sum = originalInt;
             encryptEvents();
         }
         return sum;
@@ -105,9 +105,9 @@ public class EncryptModel
 
     public int GetDecryptInt(int inputInt)
     {
+        sum = inputInt;
         if (decryptEvents != null)
         {
-            sum = inputInt;
             decryptEvents();
         }
         return sum;

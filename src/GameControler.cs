@@ -175,8 +175,16 @@ public class GameControler : BaseView
         }
         Debug.Log("下载完成");
         Debug.Log(data.text);
+        // A timed-out or failed download has no deal to read.
+        if (!data.isDone || !string.IsNullOrEmpty(data.error))
+        {
+            data.Dispose();
+            TipsManagerOnlyMe.instance.LoadingImageTip(false);
+            yield break;
+        }
 
         JsonData jd = JsonMapper.ToObject(data.text);
+        data.Dispose();
         JsonData l24 = (JsonData)jd["bk_list24"];
         List<GCard> list_24 = new List<GCard>();
         for (int i = 0; i < l24.Count; i++)

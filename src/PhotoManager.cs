@@ -17,9 +17,11 @@ public class PhotoManager
         }
     }
     public PhotoManager() {
+#if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");//固定写法
         unityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");//固定写法
         m_PhotoManagerObj = new AndroidJavaObject("com.unity.photo.spider.SDKManager"); //Class与InitSDKManager对应
+#endif
     }
     #endregion
 

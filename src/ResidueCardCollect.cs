@@ -11,6 +11,8 @@ public class ResidueCardCollect : CardCollect
 	private RectTransform _turnRect;
 	private UserData ud;
 	int turnAllCardCound;
+	// How many cards the last three-card turn flipped, for its undo.
+	int turn3Count;
 	/// <summary>
 	/// -2 is the "never turned" sentinel, distinct from 0 (all turned) and list.Count (stock just
 	/// recycled).
@@ -111,8 +113,10 @@ public class ResidueCardCollect : CardCollect
 			{
 				// Turns up to three cards, stopping early if the stock runs out. The loop leaves
 				// idx one below the last card turned, hence the increment after it.
+				turn3Count = 0;
 				for (int j = 3; idx >= 0 && j > 0; j--)
 				{
+					turn3Count++;
 					list[idx].DirectShowDown();
 					RefreshSiblingIdx();
 					RefreshPos();
@@ -151,10 +155,9 @@ public class ResidueCardCollect : CardCollect
 		}
 		else
 		{
-			for (int i = 0; i < 3; i++)
+			// A partial turn of one or two cards at the bottom of the stock turns back only those.
+			for (int i = 0; i < turn3Count; i++)
 			{
-				// Stops at the end of the list, so undoing a partial turn of one or two cards does
-				// not overrun.
 				if (idx >= list.Count)
 				{
 					break;
@@ -327,6 +330,11 @@ public class ResidueCardCollect : CardCollect
 				{
 					Scorer.Score(UndoMgr.DoType.Move, this, null, list[j], tCollects[i], null);
 					list[j].ShowDown(Config.showDownSpeed);
+					// A stock card below idx keeps the current waste card in place.
+					if (j < idx)
+					{
+						idx--;
+					}
 					// Each entry scans the whole list, so removing during the scan is safe only
 					// because the method returns right after.
 					RemoveList(tCard);

@@ -80,7 +80,7 @@ public class ShareManager : MonoBehaviour
         using (WWW www = new WWW(imgUrl))
         {
             yield return www;
-            if (www.isDone)
+            if (www.isDone && string.IsNullOrEmpty(www.error))
             {
                 System.IO.File.WriteAllBytes(Application.persistentDataPath + "/test.png", www.bytes);
                 imgPath = "file://" + Application.persistentDataPath + "/test.png";

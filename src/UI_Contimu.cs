@@ -21,7 +21,7 @@ public class UI_Contimu : ViewBase<UI_Contimu>
     {
         // Cancels the pending timed close so a tap does not trigger a second Close and
         // ContinueTimer.
-        if(IsAudio)CancelInvoke (string.Empty);
+        if(IsAudio)CancelInvoke ("DelayClose");
         Close ();
         UI_Main.instance.ContinueTimer ();
     }

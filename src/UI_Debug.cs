@@ -19,6 +19,11 @@ public class UI_Debug : MonoBehaviour
         Content.text = msg;
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= Application_logMessageReceived;
+    }
+
     void Update()
     {
         // A three-finger swipe toggles the log panel: down shows it, up hides it, a purely

@@ -22,9 +22,7 @@ public class UI_Game : ViewBase<UI_Game>
         lGame.onClick.RemoveAllListeners ();
         restartGame.onClick.RemoveAllListeners ();
         cancel.onClick.RemoveAllListeners ();
-        close.onClick.RemoveAllListeners ();
-        // After RemoveAllListeners above, close must already be set, so the lookup of closeBtn is
-        // reached only if Bind left it unset.
+        // The lookup of closeBtn is reached only if Bind left close unset.
         if (close) {
             close.onClick.RemoveAllListeners ();
         } else {

@@ -255,6 +255,15 @@ public class PortalJobTests : GameTest
         Do("network on");
         Assert.False(Logged("start app com.c"));
 
+        // A deal that can't be had leaves no loading tip behind.
+        string host = Environment.GetEnvironmentVariable("WEB_HOST");
+        Environment.SetEnvironmentVariable("WEB_HOST", null);
+        Send("play?type=1&confId=8&iscup=no");
+        Assert.True(Active("Canvas/Tips/loadingTips"));
+        Assert.True(WaitFor(() => !Active("Canvas/Tips/loadingTips")));
+        Environment.SetEnvironmentVariable("WEB_HOST", host);
+        OpenPortalPage(portal);
+
         Send("play?type=1&confId=7&iscup=no");
         ResidueCardCollect stock = CardGround.instance.residueCollect;
         Assert.True(WaitFor(() => stock != CardGround.instance.residueCollect && CardGround.instance.residueCollect.cardCount == 24));
@@ -326,7 +335,12 @@ public class PortalJobTests : GameTest
         ShareManager share = ShareManager.instance;
         share.ShowShareView(new ShareData { type = "facebook", url = "https://s.example/g" });
         Assert.True(Logged("share text \"https://s.example/g\" to facebook"));
-        share.ShowShareView(new ShareData { type = "twitter", title = "T", url = "https://s.example/g", picture = "https://i.example/p.png" });
+        var twitter = new ShareData { type = "twitter", title = "T", url = "https://s.example/g", picture = "https://i.example/p.png" };
+        Do("network off");
+        share.ShowShareView(twitter);
+        Assert.False(WaitFor(() => Logged("share image"), 2));
+        Do("network on");
+        share.ShowShareView(twitter);
         string image = "file://" + Application.persistentDataPath + "/test.png";
         Assert.True(WaitFor(() => Logged("share image " + image + " with \"T\t\n")));
         Assert.True(portal.Printed("GET /p.png"));
@@ -382,8 +396,13 @@ public class PortalJobTests : GameTest
         Do("swipe3 down");
         Assert.True(Active("Canvas/Debug/info"));
         Assert.Contains("job29 marker", TextOf("Canvas/Debug/info/Content"));
+        Text content = Find("Canvas/Debug/info/Content").GetComponent<Text>();
         Do("swipe3 up");
         Assert.False(Active("Canvas/Debug/info"));
+        Engine.LoadScene("Test");
+        Wait(0.1f);
+        Debug.Log("job29 after the scene");
+        Assert.DoesNotContain("job29 after the scene", content.text);
     }
 
     [Fact]

@@ -127,6 +127,10 @@ public class RuleTests : GameTest
         Assert.True(r.CanDrag(c[2]) && !r.CanDrag(c[3]) && c[4].isShowDown);
         r.Next3();
         Assert.Same(c[0], r.CurCard());
+        r.Previous3();
+        Assert.Same(c[2], r.CurCard());
+        Assert.True(c[2].isShowDown && !c[1].isShowDown);
+        r.Next3();
         r.Next3();
         Assert.Null(r.CurCard());
         Assert.All(c, card => Assert.False(card.isShowDown));
