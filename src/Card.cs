@@ -361,9 +361,8 @@ public class CardCollect
 		// from this pile.
 		for (int i = 0; i < fourCollect.Length; i++) 
 		{
-			List<Card> endList = new List< Card >();
-			endList.Add(lastCard);
-			List<Card> addList = endList;
+			List<Card> addList = new List< Card >();
+			addList.Add(lastCard);
 			if( fourCollect[i].AddList(addList) )
 			{
 				Scorer.Score( UndoMgr.DoType.Move, this, null, lastCard, fourCollect[i] );

@@ -48,16 +48,13 @@ public class CookieSDKManager
     /// <returns></returns>
     public string GetToken()
     {
-        string result = string.Empty;
         // 此方法为android方法
         AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"); 
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject myCookie = new AndroidJavaObject("com.android.unitysdk.cookie.MyCookie");
         // The value comes from the shared native store, so a token saved elsewhere through
         // MyCookie can be read here.
-        result = myCookie.Call<string>("GetCookie", jo);
-
-        return result;
+        return myCookie.Call<string>("GetCookie", jo);
     }
 
     public bool IsHasGame(string packageName)
@@ -66,8 +63,7 @@ public class CookieSDKManager
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject myCookie = new AndroidJavaObject("com.android.unitysdk.cookie.MyCookie");
         // A static Java method, reached through the MyCookie object's class.
-        bool flag = myCookie.CallStatic<bool>("isAvilible", jo,packageName);
-        return flag;
+        return myCookie.CallStatic<bool>("isAvilible", jo,packageName);
     }
 
     public void StartGame(string packageName)

@@ -185,7 +185,7 @@ public class GameControler : BaseView
 
         JsonData jd = JsonMapper.ToObject(data.text);
         data.Dispose();
-        JsonData l24 = (JsonData)jd["bk_list24"];
+        JsonData l24 = jd["bk_list24"];
         List<GCard> list_24 = new List<GCard>();
         for (int i = 0; i < l24.Count; i++)
         {
@@ -194,7 +194,7 @@ public class GameControler : BaseView
             gCard.number = Convert.ToInt32(l24[i]["number"].ToJson());
             list_24.Add(gCard);
         }
-        JsonData l28 = (JsonData)jd["bk_list28"];
+        JsonData l28 = jd["bk_list28"];
         List<GCard> list_28 = new List<GCard>();
         for (int i = 0; i < l28.Count; i++)
         {

@@ -74,8 +74,7 @@ public class PhotoManager
     public Texture2D SavePhoto(string base64)
     {
         byte[] bytes = System.Convert.FromBase64String(base64);
-        Texture2D result = BttetoPicByByte(bytes);
-        return result;
+        return BttetoPicByByte(bytes);
     }
     #endregion
 
@@ -87,11 +86,8 @@ public class PhotoManager
     /// <returns></returns>
     public Texture2D SaveMiniPhoto(string base64)
     {
-        int WWidth = 60;
-        int Wheigh = 80;
         byte[] bytes = System.Convert.FromBase64String(base64);
-        Texture2D result = BttetoPicByByte(bytes);
-        return result;
+        return BttetoPicByByte(bytes);
     }
     #endregion
 
@@ -132,25 +128,20 @@ public class PhotoManager
     public static void GetCutSize(int targetHeight, int targetWidth, int curHeight, int curWidth,
         ref int newHeight, ref int newWidth)
     {
-        int hTarget = targetHeight;
-        int wTarget = targetWidth;
-        int wRes = curWidth;
-        int hRes = curHeight;
-
         float scale = 1.0f;
-        if (wRes > wTarget)
+        if (curWidth > targetWidth)
         {
-            scale = (float)wTarget / (float)wRes;
+            scale = (float)targetWidth / curWidth;
         }
-        newHeight = (int)((float)hRes * scale);
+        newHeight = (int)(curHeight * scale);
 
-        if (newHeight > hTarget)
+        if (newHeight > targetHeight)
         {
-            scale = (float)hTarget / (float)hRes;
+            scale = (float)targetHeight / curHeight;
         }
 
-        newHeight = (int)((float)hRes * scale);
-        newWidth = (int)((float)wRes * scale);
+        newHeight = (int)(curHeight * scale);
+        newWidth = (int)(curWidth * scale);
     }
     #endregion
 }

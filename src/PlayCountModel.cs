@@ -130,13 +130,13 @@ public class PlayCountModel
             string json = PlayerPrefs.GetString(key);
             PlayerStatistics playerStatistics = Json.Decode<PlayerStatistics>(json);
 
-            items[0] = new PlayInfo() { str0 = str[0].ToString(), str1 = "" + playerStatistics.winCount };
-            items[1] = new PlayInfo() { str0 = str[1].ToString(), str1 = "" + playerStatistics.failedCount };
-            items[2] = new PlayInfo() { str0 = str[2].ToString(), str1 = "" + playerStatistics.leastTime };
-            items[3] = new PlayInfo() { str0 = str[3].ToString(), str1 = "" + playerStatistics.mostTime };
+            items[0] = new PlayInfo() { str0 = str[0], str1 = "" + playerStatistics.winCount };
+            items[1] = new PlayInfo() { str0 = str[1], str1 = "" + playerStatistics.failedCount };
+            items[2] = new PlayInfo() { str0 = str[2], str1 = "" + playerStatistics.leastTime };
+            items[3] = new PlayInfo() { str0 = str[3], str1 = "" + playerStatistics.mostTime };
             if (playerStatistics.averageTime.Count == 0)
             {
-                items[4] = new PlayInfo() { str0 = str[4].ToString(), str1 = "0" };
+                items[4] = new PlayInfo() { str0 = str[4], str1 = "0" };
             }
             else
             {
@@ -147,29 +147,29 @@ public class PlayCountModel
                 {
                     sum += playerStatistics.averageTime[i];
                 }
-                items[4] = new PlayInfo() { str0 = str[4].ToString(), str1 = "" + sum / playerStatistics.averageTime.Count };
+                items[4] = new PlayInfo() { str0 = str[4], str1 = "" + sum / playerStatistics.averageTime.Count };
             }
-            items[5] = new PlayInfo() { str0 = str[5].ToString(), str1 = "" + playerStatistics.leastMove };
-            items[6] = new PlayInfo() { str0 = str[6].ToString(), str1 = "" + playerStatistics.mostMove };
-            items[7] = new PlayInfo() { str0 = str[7].ToString(), str1 = "" + playerStatistics.noUndoCount };
-            items[8] = new PlayInfo() { str0 = str[8].ToString(), str1 = "" + playerStatistics.mostStandardScore };
-            items[9] = new PlayInfo() { str0 = str[9].ToString(), str1 = "" + playerStatistics.mostWjsScore };
-            items[10] = new PlayInfo() { str0 = str[10].ToString(), str1 = "" + playerStatistics.continueWinTimes };
+            items[5] = new PlayInfo() { str0 = str[5], str1 = "" + playerStatistics.leastMove };
+            items[6] = new PlayInfo() { str0 = str[6], str1 = "" + playerStatistics.mostMove };
+            items[7] = new PlayInfo() { str0 = str[7], str1 = "" + playerStatistics.noUndoCount };
+            items[8] = new PlayInfo() { str0 = str[8], str1 = "" + playerStatistics.mostStandardScore };
+            items[9] = new PlayInfo() { str0 = str[9], str1 = "" + playerStatistics.mostWjsScore };
+            items[10] = new PlayInfo() { str0 = str[10], str1 = "" + playerStatistics.continueWinTimes };
         }
         else
         {
             PlayerStatistics playerStatistics = new PlayerStatistics();
-            items[0] = new PlayInfo() { str0 = str[0].ToString(), str1 = "" + playerStatistics.winCount };
-            items[1] = new PlayInfo() { str0 = str[1].ToString(), str1 = "" + playerStatistics.failedCount };
-            items[2] = new PlayInfo() { str0 = str[2].ToString(), str1 = "" + playerStatistics.leastTime };
-            items[3] = new PlayInfo() { str0 = str[3].ToString(), str1 = "" + playerStatistics.mostTime };
-            items[4] = new PlayInfo() { str0 = str[4].ToString(), str1 = "" + 0 };
-            items[5] = new PlayInfo() { str0 = str[5].ToString(), str1 = "" + playerStatistics.leastMove };
-            items[6] = new PlayInfo() { str0 = str[6].ToString(), str1 = "" + playerStatistics.mostMove };
-            items[7] = new PlayInfo() { str0 = str[7].ToString(), str1 = "" + playerStatistics.noUndoCount };
-            items[8] = new PlayInfo() { str0 = str[8].ToString(), str1 = "" + playerStatistics.mostStandardScore };
-            items[9] = new PlayInfo() { str0 = str[9].ToString(), str1 = "" + playerStatistics.mostWjsScore };
-            items[10] = new PlayInfo() { str0 = str[10].ToString(), str1 = "" + playerStatistics.continueWinTimes };
+            items[0] = new PlayInfo() { str0 = str[0], str1 = "" + playerStatistics.winCount };
+            items[1] = new PlayInfo() { str0 = str[1], str1 = "" + playerStatistics.failedCount };
+            items[2] = new PlayInfo() { str0 = str[2], str1 = "" + playerStatistics.leastTime };
+            items[3] = new PlayInfo() { str0 = str[3], str1 = "" + playerStatistics.mostTime };
+            items[4] = new PlayInfo() { str0 = str[4], str1 = "" + 0 };
+            items[5] = new PlayInfo() { str0 = str[5], str1 = "" + playerStatistics.leastMove };
+            items[6] = new PlayInfo() { str0 = str[6], str1 = "" + playerStatistics.mostMove };
+            items[7] = new PlayInfo() { str0 = str[7], str1 = "" + playerStatistics.noUndoCount };
+            items[8] = new PlayInfo() { str0 = str[8], str1 = "" + playerStatistics.mostStandardScore };
+            items[9] = new PlayInfo() { str0 = str[9], str1 = "" + playerStatistics.mostWjsScore };
+            items[10] = new PlayInfo() { str0 = str[10], str1 = "" + playerStatistics.continueWinTimes };
         }
 
         return items;

@@ -216,8 +216,7 @@ public class ResidueCardCollect : CardCollect
 	{
 		// In score model 2, one-card draw allows no recycle at all (count >= 0 is always true) and
 		// three-card draw allows two. A refused recycle shows a notice and stops the hint.
-		bool flag = (ud.card3 && ud.scoreModel == 2 && turnAllCardCound >= 2) || (!ud.card3 && ud.scoreModel == 2 && turnAllCardCound >= 0);
-		if (flag)
+		if ((ud.card3 && ud.scoreModel == 2 && turnAllCardCound >= 2) || (!ud.card3 && ud.scoreModel == 2 && turnAllCardCound >= 0))
 		{
 			Debug.Log("维加斯计分 翻牌次数限制" + turnAllCardCound);
 			CardHint.instance.StopHint();

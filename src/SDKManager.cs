@@ -351,7 +351,6 @@ public class SDKManager : BaseView
     private IEnumerator LoadTexture(string name)
     {
         string path = "file://" + Application.persistentDataPath + "/" + name;
-        Texture2D texture = null;
         using (WWW www = new WWW(path))
         {
             yield return www;

@@ -66,8 +66,6 @@ public class TextSpacing : BaseMeshEffect
         List<UIVertex> verts = new List<UIVertex>();
         vh.GetUIVertexStream(verts);
 
-        int vertexCount = vh.currentIndexCount;
-
         string[] lines = text.text.Split('\n');
         Line[] ln = new Line[lines.Length];
         for (int i = 0; i < ln.Length; i++)

@@ -121,7 +121,7 @@ public class ViewBase<T> : Base where T : ViewBase<T>
         {
 
             Debug.Log(go.name + " is loaded!");
-            GameObject instance = GameObject.Instantiate(go, uiRoot) as GameObject;
+            GameObject instance = GameObject.Instantiate(go, uiRoot);
             instance.name = go.name;
             T view = instance.GetComponent<T>();
             Base _old = AddToQueue(view, typeof(T));

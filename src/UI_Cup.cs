@@ -49,7 +49,6 @@ public class UI_Cup : ViewBase<UI_Cup>
             Toggle t = g.GetComponent<Toggle> ();
             g.transform.Find ("month").GetComponent<Text> ().text = LanguageMgr.GetlanguageText ("m" + list [i].month);
             if (list [i].cupNumber >= 10) {
-                int daysInMonth = System.DateTime.DaysInMonth (list [i].year, list [i].month);
                 t.interactable = true;
                 t.isOn = false;
                 g.transform.Find ("infoA").gameObject.SetActive (true);
@@ -111,7 +110,6 @@ public class UI_Cup : ViewBase<UI_Cup>
                 infoImage.sprite = t.GetComponent<Image>().sprite;
                 infoMonth.text = LanguageMgr.GetlanguageText("m" + cData.month);
                 int daysInMonth = System.DateTime.DaysInMonth(cData.year, cData.month);
-                int imgIndex = cData.CupLevel;
                 // Remaining count is to silver threshold 20 below 20, else to the month's length;
                 // e.g. 14 of 31 gives 6 left, 25 of 31 gives 6 left.
                 string info = string.Format (LanguageMgr.GetlanguageText ("cupInfo_1"), cData.cupNumber, daysInMonth, cData.cupNumber < 20 ? (20 - cData.cupNumber) : (daysInMonth - cData.cupNumber), cData.cupNumber < 20 ? LanguageMgr.GetlanguageText ("silver") : LanguageMgr.GetlanguageText ("gold"));
@@ -204,7 +202,7 @@ public class CupData
         } else {
             List<CupData> list = new List<CupData>();
             // First run seeds the current and previous month and saves them at once.
-            System.DateTime dt = System.DateTime.Now;;
+            System.DateTime dt = System.DateTime.Now;
             list.Add( new CupData{ year = dt.Year, month = dt.Month, isChallenged = new bool[System.DateTime.DaysInMonth (dt.Year, dt.Month)]} );
             dt = dt.AddMonths (-1);
             list.Add( new CupData{ year = dt.Year, month = dt.Month, isChallenged = new bool[System.DateTime.DaysInMonth (dt.Year, dt.Month)]} );

@@ -55,7 +55,7 @@ public class UI_GameOver : ViewBase<UI_GameOver>
         // gives 420, while a score of 0 gives 0.
         data.finalScore = (data.score > 0) ? (data.score + data.lastTime) : 0;//前提得赢了一次
 
-        string todayTime = DateTime.Now.ToShortDateString().ToString();
+        string todayTime = DateTime.Now.ToShortDateString();
         // A new day resets the daily best to this game's score even if it is lower than
         // yesterday's.
         if (data.todayTime != todayTime || data.bestTtoday < data.finalScore)

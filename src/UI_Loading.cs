@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class UI_Loading : MonoBehaviour
 {
-    private float fps = (float)10.0;
-    private float time = (float)0.0;
+    private float fps = 10.0f;
+    private float time = 0.0f;
 
     private int nowFram = 0;
     private AsyncOperation async = null;

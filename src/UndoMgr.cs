@@ -115,12 +115,10 @@ public class UndoMgr{
                 break;
 
             case DoType.TurnNext:
-                var temp = data.from as ResidueCardCollect;
-                temp.Previous();
+                (data.from as ResidueCardCollect).Previous();
                 break;
             case DoType.TurnNext3:
-                var temp1 = data.from as ResidueCardCollect;
-                temp1.Previous3();
+                (data.from as ResidueCardCollect).Previous3();
                 break;
 
         }

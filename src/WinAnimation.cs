@@ -22,8 +22,7 @@ public class WinAnimation : MonoBehaviour
     public void StartAnima(Action onFinish)
     {
         gameObject.SetActive(true);
-        var temp = CardGround.instance.allCard;
-        StartCoroutine(Anima(temp, onFinish));
+        StartCoroutine(Anima(CardGround.instance.allCard, onFinish));
     }
     Vector3 GetGroundPos(RectTransform rt)
     {
