@@ -78,7 +78,7 @@ public class CardSuit
                 break;
         }
 
-        // A match deals the portal's order, which GameControler.data() has just fetched.
+        // A match deals the portal's order, which GameControler.LoadDealAndPlay() has just fetched.
         if (GameControler.instance && GameControler.instance.list24 != null && GameControler.instance.list24.Count > 0)
         {
             list24 = GameControler.instance.list24;

@@ -153,7 +153,7 @@ public class GameControler : BaseView
     public List<GCard>  list24;
     public List<GCard> list28;
 
-    public IEnumerator data()
+    public IEnumerator LoadDealAndPlay()
     {
         WebManager.instance.DestroyWebView();
 

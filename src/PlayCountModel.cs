@@ -18,7 +18,7 @@ public class PlayCountModel
     /// Localisation keys for the eleven statistics rows, in display order; GetInfo fills items by
     /// these exact indices.
     /// </summary>
-    private static string[] str = new string[] { "pcCount0", "pcCount1", "pcCount2", "pcCount3", "pcCount4", "pcCount5", "pcCount6","pcCount7"
+    private static string[] itemKeys = new string[] { "pcCount0", "pcCount1", "pcCount2", "pcCount3", "pcCount4", "pcCount5", "pcCount6","pcCount7"
     ,"pcCount8","pcCount9","pcCount10"};
     private static string keyOne = "one";
     private static string keyThree = "three";
@@ -124,19 +124,19 @@ public class PlayCountModel
     /// </summary>
     private static PlayInfo[] GetInfo(string key)
     {
-        PlayInfo[] items = new PlayInfo[str.Length];
+        PlayInfo[] items = new PlayInfo[itemKeys.Length];
         if (PlayerPrefs.HasKey(key))
         {
             string json = PlayerPrefs.GetString(key);
             PlayerStatistics playerStatistics = Json.Decode<PlayerStatistics>(json);
 
-            items[0] = new PlayInfo() { str0 = str[0], str1 = "" + playerStatistics.winCount };
-            items[1] = new PlayInfo() { str0 = str[1], str1 = "" + playerStatistics.failedCount };
-            items[2] = new PlayInfo() { str0 = str[2], str1 = "" + playerStatistics.leastTime };
-            items[3] = new PlayInfo() { str0 = str[3], str1 = "" + playerStatistics.mostTime };
+            items[0] = new PlayInfo() { str0 = itemKeys[0], str1 = "" + playerStatistics.winCount };
+            items[1] = new PlayInfo() { str0 = itemKeys[1], str1 = "" + playerStatistics.failedCount };
+            items[2] = new PlayInfo() { str0 = itemKeys[2], str1 = "" + playerStatistics.leastTime };
+            items[3] = new PlayInfo() { str0 = itemKeys[3], str1 = "" + playerStatistics.mostTime };
             if (playerStatistics.averageTime.Count == 0)
             {
-                items[4] = new PlayInfo() { str0 = str[4], str1 = "0" };
+                items[4] = new PlayInfo() { str0 = itemKeys[4], str1 = "0" };
             }
             else
             {
@@ -147,29 +147,29 @@ public class PlayCountModel
                 {
                     sum += playerStatistics.averageTime[i];
                 }
-                items[4] = new PlayInfo() { str0 = str[4], str1 = "" + sum / playerStatistics.averageTime.Count };
+                items[4] = new PlayInfo() { str0 = itemKeys[4], str1 = "" + sum / playerStatistics.averageTime.Count };
             }
-            items[5] = new PlayInfo() { str0 = str[5], str1 = "" + playerStatistics.leastMove };
-            items[6] = new PlayInfo() { str0 = str[6], str1 = "" + playerStatistics.mostMove };
-            items[7] = new PlayInfo() { str0 = str[7], str1 = "" + playerStatistics.noUndoCount };
-            items[8] = new PlayInfo() { str0 = str[8], str1 = "" + playerStatistics.mostStandardScore };
-            items[9] = new PlayInfo() { str0 = str[9], str1 = "" + playerStatistics.mostWjsScore };
-            items[10] = new PlayInfo() { str0 = str[10], str1 = "" + playerStatistics.continueWinTimes };
+            items[5] = new PlayInfo() { str0 = itemKeys[5], str1 = "" + playerStatistics.leastMove };
+            items[6] = new PlayInfo() { str0 = itemKeys[6], str1 = "" + playerStatistics.mostMove };
+            items[7] = new PlayInfo() { str0 = itemKeys[7], str1 = "" + playerStatistics.noUndoCount };
+            items[8] = new PlayInfo() { str0 = itemKeys[8], str1 = "" + playerStatistics.mostStandardScore };
+            items[9] = new PlayInfo() { str0 = itemKeys[9], str1 = "" + playerStatistics.mostWjsScore };
+            items[10] = new PlayInfo() { str0 = itemKeys[10], str1 = "" + playerStatistics.continueWinTimes };
         }
         else
         {
             PlayerStatistics playerStatistics = new PlayerStatistics();
-            items[0] = new PlayInfo() { str0 = str[0], str1 = "" + playerStatistics.winCount };
-            items[1] = new PlayInfo() { str0 = str[1], str1 = "" + playerStatistics.failedCount };
-            items[2] = new PlayInfo() { str0 = str[2], str1 = "" + playerStatistics.leastTime };
-            items[3] = new PlayInfo() { str0 = str[3], str1 = "" + playerStatistics.mostTime };
-            items[4] = new PlayInfo() { str0 = str[4], str1 = "" + 0 };
-            items[5] = new PlayInfo() { str0 = str[5], str1 = "" + playerStatistics.leastMove };
-            items[6] = new PlayInfo() { str0 = str[6], str1 = "" + playerStatistics.mostMove };
-            items[7] = new PlayInfo() { str0 = str[7], str1 = "" + playerStatistics.noUndoCount };
-            items[8] = new PlayInfo() { str0 = str[8], str1 = "" + playerStatistics.mostStandardScore };
-            items[9] = new PlayInfo() { str0 = str[9], str1 = "" + playerStatistics.mostWjsScore };
-            items[10] = new PlayInfo() { str0 = str[10], str1 = "" + playerStatistics.continueWinTimes };
+            items[0] = new PlayInfo() { str0 = itemKeys[0], str1 = "" + playerStatistics.winCount };
+            items[1] = new PlayInfo() { str0 = itemKeys[1], str1 = "" + playerStatistics.failedCount };
+            items[2] = new PlayInfo() { str0 = itemKeys[2], str1 = "" + playerStatistics.leastTime };
+            items[3] = new PlayInfo() { str0 = itemKeys[3], str1 = "" + playerStatistics.mostTime };
+            items[4] = new PlayInfo() { str0 = itemKeys[4], str1 = "" + 0 };
+            items[5] = new PlayInfo() { str0 = itemKeys[5], str1 = "" + playerStatistics.leastMove };
+            items[6] = new PlayInfo() { str0 = itemKeys[6], str1 = "" + playerStatistics.mostMove };
+            items[7] = new PlayInfo() { str0 = itemKeys[7], str1 = "" + playerStatistics.noUndoCount };
+            items[8] = new PlayInfo() { str0 = itemKeys[8], str1 = "" + playerStatistics.mostStandardScore };
+            items[9] = new PlayInfo() { str0 = itemKeys[9], str1 = "" + playerStatistics.mostWjsScore };
+            items[10] = new PlayInfo() { str0 = itemKeys[10], str1 = "" + playerStatistics.continueWinTimes };
         }
 
         return items;

@@ -212,7 +212,7 @@ public class SDKManager : BaseView
                     //开启游戏
                     PlayADVideoCount ++;
                     AdsManager.Instance.LoadNextAd(1);
-                    StartCoroutine(GameControler.instance.data());
+                    StartCoroutine(GameControler.instance.LoadDealAndPlay());
                 }
                 if (!NetWorkManager.Instance.IsCanConnect())
                 {
@@ -229,13 +229,13 @@ public class SDKManager : BaseView
 
             case "switchUsers":
                 Token tMToken = FightGameData.Instance.MToken;
-                string mstr = string.Empty;
+                string passes = string.Empty;
                 for (int i = 0; i < tMToken.passList.Count; i++)
                 {
-                    mstr += tMToken.passList[i] + ",";
+                    passes += tMToken.passList[i] + ",";
                 }
 
-                OpenWebByGet(string.Format("https://www.card-portal.example/user/userSwitch?gameId={0}&pass={1}", FightGameData.gameId, mstr));
+                OpenWebByGet(string.Format("https://www.card-portal.example/user/userSwitch?gameId={0}&pass={1}", FightGameData.gameId, passes));
                 //切换用户
                 break;
 

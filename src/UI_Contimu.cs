@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class UI_Contimu : ViewBase<UI_Contimu>
 {
     public Button bgBtn;
-    bool IsAudio = true;
+    bool isAutoClose = true;
 
     void Start()
     {
@@ -14,14 +14,14 @@ public class UI_Contimu : ViewBase<UI_Contimu>
         });
         // Closes itself after three seconds unless tapped first; either path goes through
         // DelayClose.
-        if(IsAudio)Invoke ("DelayClose",3);
+        if(isAutoClose)Invoke ("DelayClose",3);
     }
 
     void DelayClose()
     {
         // Cancels the pending timed close so a tap does not trigger a second Close and
         // ContinueTimer.
-        if(IsAudio)CancelInvoke ("DelayClose");
+        if(isAutoClose)CancelInvoke ("DelayClose");
         Close ();
         UI_Main.instance.ContinueTimer ();
     }

@@ -23,16 +23,16 @@ public class UI_GameStart : ViewBase<UI_GameStart>
         // The listener is attached before isOn is set, so a stored value that differs from the
         // toggle's default also runs SoundControl and saves.
         audioToggle.onValueChanged.AddListener(SoundControl);
-        var initToggle = SettingCtr.instance.GetUserData();
-        audioToggle.isOn = initToggle.sound;
-        SoundMgr.instance.Switch(initToggle.sound);
+        var userData = SettingCtr.instance.GetUserData();
+        audioToggle.isOn = userData.sound;
+        SoundMgr.instance.Switch(userData.sound);
     }
 
     void SoundControl(bool isOn)
     {
-        var init = SettingCtr.instance.GetUserData();
-        init.sound = isOn;
-        SoundMgr.instance.Switch(init.sound);
+        var userData = SettingCtr.instance.GetUserData();
+        userData.sound = isOn;
+        SoundMgr.instance.Switch(userData.sound);
         SettingCtr.instance.SaveUserData();
     }
 
@@ -47,12 +47,12 @@ public class UI_GameStart : ViewBase<UI_GameStart>
         {
 
             Token currToken = FightGameData.Instance.MToken;
-            string str = string.Empty;
+            string passes = string.Empty;
             string strLastPass = string.Empty;
             for (int i = 0; i < currToken.passList.Count; i++)
             {
                 // Each pass gets a trailing comma, so passes 3 and 5 give "3,5,".
-                str += currToken.passList[i] + ",";
+                passes += currToken.passList[i] + ",";
             }
             // "IsFirst" is only written after the first open, so the first launch sends an empty
             // lastPass and guide=0.
@@ -64,13 +64,13 @@ public class UI_GameStart : ViewBase<UI_GameStart>
             {
                 strLastPass = string.Empty;
             }
-            int guid = 0;
+            int guide = 0;
             if (PlayerPrefs.HasKey("IsFirst"))
             {
-                guid = 1;
+                guide = 1;
             }
-            Debug.LogError("当前地址： " + string.Format("https://www.cardportal.example/user/open?gameId={0}&pass={1}&lastPass={2}&guide={3}", FightGameData.gameId, str, strLastPass, guid));
-            SDKManager.instance.OpenWebByGet(string.Format("https://www.cardportal.example/user/open?gameId={0}&pass={1}&lastPass={2}&guide={3}", FightGameData.gameId, str, strLastPass, guid), true);
+            Debug.LogError("当前地址： " + string.Format("https://www.cardportal.example/user/open?gameId={0}&pass={1}&lastPass={2}&guide={3}", FightGameData.gameId, passes, strLastPass, guide));
+            SDKManager.instance.OpenWebByGet(string.Format("https://www.cardportal.example/user/open?gameId={0}&pass={1}&lastPass={2}&guide={3}", FightGameData.gameId, passes, strLastPass, guide), true);
             // Called by name, so renaming CloseStartPanel silently stops the close.
             Invoke("CloseStartPanel", 1);
             PlayerPrefs.SetInt("IsFirst", 1);
