@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 17–31 of JOBS.md; 22–27 run against the portal server stand-in.
+// Challenges, the rule, question and policy screens, language, sound, orientation, the portal (run
+// against the portal server stand-in), ads, sharing, the avatar and the other scenes.
 public class PortalJobTests : GameTest
 {
     readonly StringWriter log = new StringWriter();
@@ -49,7 +50,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job17_ChallengeWinMarksDayAndRaisesCup()
+    public void ChallengeWinMarksDayAndRaisesCup()
     {
         LoadMain();
         DateTime today = DateTime.Today;
@@ -87,7 +88,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job18_RulesQuestionsPolicy()
+    public void RulesQuestionsPolicy()
     {
         LoadMain();
         Do("click setting@Button");
@@ -120,7 +121,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job19_LanguageSwitchesTextsAndImages()
+    public void LanguageSwitchesTextsAndImages()
     {
         LoadMain();
         Assert.Equal("Game", TextOf("game#Text"));
@@ -139,7 +140,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job20_SoundLoopsEffectsAndSwitchesOff()
+    public void SoundLoopsEffectsAndSwitchesOff()
     {
         LoadMain();
         AudioSource[] Sources() => SoundMgr.instance.GetComponents<AudioSource>();
@@ -157,7 +158,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job21_OrientationRelaysBoardAndViews()
+    public void OrientationRelaysBoardAndViews()
     {
         LoadMain();
         NewGame();
@@ -201,7 +202,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job22_StartScreenFetchesKeyThenOpensPortal()
+    public void StartScreenFetchesKeyThenOpensPortal()
     {
         using PortalServer portal = StartPortal();
         FightGameData.Instance.mGameData = new GameInitData();
@@ -223,7 +224,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job23_PortalMessagesRunTheirHandlers()
+    public void PortalMessagesRunTheirHandlers()
     {
         using PortalServer portal = StartPortal();
         OpenPortalPage(portal);
@@ -276,7 +277,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job24_WebViewPagesFallbackAndFrame()
+    public void WebViewPagesFallbackAndFrame()
     {
         using PortalServer portal = StartPortal();
         SDKManager sdk = SDKManager.instance;
@@ -311,7 +312,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job25_AdsFallBackWhenNoneLoaded()
+    public void AdsFallBackWhenNoneLoaded()
     {
         using PortalServer portal = StartPortal();
         Assert.True(Logged("Ads: init YOUR_ADS_APP_ID"));
@@ -329,7 +330,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job26_ShareTextImageAndApps()
+    public void ShareTextImageAndApps()
     {
         using PortalServer portal = StartPortal();
         ShareManager share = ShareManager.instance;
@@ -354,7 +355,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job27_AvatarUploadOpensChangeIconPage()
+    public void AvatarUploadOpensChangeIconPage()
     {
         using PortalServer portal = StartPortal();
         SDKManager.instance.OpenPhoto();
@@ -365,7 +366,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job28_TokenDemoScene()
+    public void TokenDemoScene()
     {
         Environment.SetEnvironmentVariable("INSTALLED_PACKAGES", "com.a");
         Engine.LoadScene("StartDemo");
@@ -389,24 +390,24 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job29_DebugLogShownBySwipe()
+    public void DebugLogShownBySwipe()
     {
         LoadMain();
-        Debug.Log("job29 marker");
+        Debug.Log("debug marker");
         Do("swipe3 down");
         Assert.True(Active("Canvas/Debug/info"));
-        Assert.Contains("job29 marker", TextOf("Canvas/Debug/info/Content"));
+        Assert.Contains("debug marker", TextOf("Canvas/Debug/info/Content"));
         Text content = Find("Canvas/Debug/info/Content").GetComponent<Text>();
         Do("swipe3 up");
         Assert.False(Active("Canvas/Debug/info"));
         Engine.LoadScene("Test");
         Wait(0.1f);
-        Debug.Log("job29 after the scene");
-        Assert.DoesNotContain("job29 after the scene", content.text);
+        Debug.Log("debug line after the scene");
+        Assert.DoesNotContain("debug line after the scene", content.text);
     }
 
     [Fact]
-    public void Job30_ButtonEventsScene()
+    public void ButtonEventsScene()
     {
         Engine.LoadScene("Test");
         Wait(0.1f);
@@ -420,7 +421,7 @@ public class PortalJobTests : GameTest
     }
 
     [Fact]
-    public void Job31_PartsOfferedAsCalls()
+    public void PartsOfferedAsCalls()
     {
         LoadMain();
         var text = new GameObject("spaced").AddComponent<Text>();

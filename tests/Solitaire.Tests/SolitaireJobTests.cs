@@ -4,7 +4,7 @@ using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-16 of JOBS.md, played through the Main scene as the player does.
+// The game's features, played through the Main scene as the player does.
 public class SolitaireJobTests : GameTest
 {
     const string Panel = "Canvas/GamePanel/", Win = "Canvas/UI/UI_Win/V/", Over = "Canvas/UI/UI_GameOver/";
@@ -61,7 +61,7 @@ public class SolitaireJobTests : GameTest
     static void OpenSettings() => Click("setting@Button");
 
     [Fact]
-    public void Job01_StartCountsThenOpensTheMainScreen()
+    public void StartCountsThenOpensTheMainScreen()
     {
         Engine.LoadScene("Loading");
         Wait(1);
@@ -73,7 +73,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job02_NewGameDealsRandomSurvivalAndTheSameAgain()
+    public void NewGameDealsRandomSurvivalAndTheSameAgain()
     {
         LoadMain();
         NewGame();
@@ -93,7 +93,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job03_DragCardsMovesOntoAFittingCardAndSendsARefusedRunBack()
+    public void DragCardsMovesOntoAFittingCardAndSendsARefusedRunBack()
     {
         LoadMain();
         Card[] m = DealUntil(TopMove);
@@ -116,7 +116,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job04_TapSendsAFittingCardToAFoundationAndShakesAnother()
+    public void TapSendsAFittingCardToAFoundationAndShakesAnother()
     {
         LoadMain();
         Card ace = DealUntil(TopAce);
@@ -134,7 +134,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job05_TurnStockDrawsThreeOrOneRecyclesAndKeepsTheVegasLimit()
+    public void TurnStockDrawsThreeOrOneRecyclesAndKeepsTheVegasLimit()
     {
         LoadMain();
         NewGame();
@@ -162,7 +162,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job06_UndoTakesBackTheLastMoveOnceWithItsScoreAndATurn()
+    public void UndoTakesBackTheLastMoveOnceWithItsScoreAndATurn()
     {
         LoadMain();
         Card[] m = DealUntil(TopMove);
@@ -184,7 +184,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job07_HintHighlightsOnClickAndAfterSevenIdleSecondsAndSaysWhenNoMoveIsLeft()
+    public void HintHighlightsOnClickAndAfterSevenIdleSecondsAndSaysWhenNoMoveIsLeft()
     {
         LoadMain();
         Click("hint@Button");
@@ -207,7 +207,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job08_ScoreModelsTimerMovesAndTheEncryptedScore()
+    public void ScoreModelsTimerMovesAndTheEncryptedScore()
     {
         using var portal = new PortalServer();
         LoadMain();
@@ -232,7 +232,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job09_AutoFinishPlaysTheWinAnimationThenOpensGameOver()
+    public void AutoFinishPlaysTheWinAnimationThenOpensGameOver()
     {
         LoadMain();
         NewGame();
@@ -246,7 +246,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job10_GameOverShowsTheScoresAutoSubmitsAndOfflineOffersQuit()
+    public void GameOverShowsTheScoresAutoSubmitsAndOfflineOffersQuit()
     {
         using var portal = new PortalServer();
         LoadMain();
@@ -274,7 +274,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job11_PlayPanelStartsPausesHelpsUndoesTogglesSoundAndSubmits()
+    public void PlayPanelStartsPausesHelpsUndoesTogglesSoundAndSubmits()
     {
         LoadMain();
         Click(Panel + "start", 1);
@@ -304,7 +304,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job12_SettingsDoneSavesAndAppliesThenResumesOrRestarts()
+    public void SettingsDoneSavesAndAppliesThenResumesOrRestarts()
     {
         LoadMain();
         NewGame();
@@ -334,7 +334,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job13_PickersChangeTheCardFrontBackBackgroundAndFrame()
+    public void PickersChangeTheCardFrontBackBackgroundAndFrame()
     {
         LoadMain();
         NewGame();
@@ -358,7 +358,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job14_SurvivalShareIsKeptAndDealsRandomGamesAsSurvival()
+    public void SurvivalShareIsKeptAndDealsRandomGamesAsSurvival()
     {
         const string A = "Canvas/UI/UI_AliveSetting/";
         LoadMain();
@@ -379,7 +379,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job15_StatisticsShowWinsAndLossesPerDrawMode()
+    public void StatisticsShowWinsAndLossesPerDrawMode()
     {
         LoadMain();
         NewGame();
@@ -396,7 +396,7 @@ public class SolitaireJobTests : GameTest
     }
 
     [Fact]
-    public void Job16_WinScreenRecordsTheWinAndShowsThisGameBesideTheBest()
+    public void WinScreenRecordsTheWinAndShowsThisGameBesideTheBest()
     {
         LoadMain();
         PlayerPrefs.SetString("threePKey", "9999|9999|0");
