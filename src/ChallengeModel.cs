@@ -1,6 +1,6 @@
 using System;
 
-// Challenge-mode data, the type of SettingCtr.tzCD; nothing sets or reads it yet.
+// Challenge-mode data, the type of SettingCtr.tzCD; nothing sets or reads it.
 [Serializable]
 public class ChallengeData
 {
